@@ -1,7 +1,7 @@
-// Stand-in for Unity's audio: clips, sources and the listener's spectra, and a microphone fed from a mono WAV
-// file. There are no speakers. NWaves reads the WAV files and computes the FFT.
+// Stand-in for Unity's audio, with no speakers, and a microphone fed from a mono WAV file. NWaves reads it and does the FFT.
 using System;
 using System.IO;
+using System.Linq;
 using NWaves.Audio;
 using NWaves.Transforms;
 using UnityEngine.Audio;
@@ -22,11 +22,9 @@ public class AudioClip : Object
     // Reads the first channel of a WAV file.
     public static AudioClip Load(string path)
     {
-        using (FileStream stream = File.OpenRead(path))
-        {
-            WaveFile wave = new WaveFile(stream);
-            return new AudioClip { name = path, data = wave.Signals[0].Samples, frequency = wave.WaveFmt.SamplingRate };
-        }
+        using FileStream stream = File.OpenRead(path);
+        WaveFile wave = new(stream);
+        return new AudioClip { name = path, data = wave.Signals[0].Samples, frequency = wave.WaveFmt.SamplingRate };
     }
 }
 
@@ -44,19 +42,13 @@ public class AudioSource : Component
         startTime = Time.time;
     }
 
-    public void Stop()
-    {
-        playing = false;
-    }
+    public void Stop() => playing = false;
 
     public void PlayOneShot(AudioClip clip)
     {
     }
 
-    public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
-    {
-        AudioListener.Spectrum(Block(samples.Length * 2), samples, window);
-    }
+    public void GetSpectrumData(float[] samples, int channel, FFTWindow window) => AudioListener.Spectrum(Block(samples.Length * 2), samples, window);
 
     // The n clip samples that end at the play position.
     internal float[] Block(int n)
@@ -134,25 +126,12 @@ public static class Microphone
     {
         AudioClip heard = file == null ? new AudioClip { frequency = frequency } : AudioClip.Load(file);
         recording = new AudioClip { name = "Microphone", frequency = heard.frequency, data = new float[lengthSec * heard.frequency] };
-        int from = (int)(Time.time * heard.frequency);
-        if (from < heard.data.Length)
-        {
-            Array.Copy(heard.data, from, recording.data, 0, Math.Min(heard.data.Length - from, recording.data.Length));
-        }
+        heard.data.Skip((int)(Time.time * heard.frequency)).Take(recording.data.Length).ToArray().CopyTo(recording.data, 0);
         startTime = Time.time;
         return recording;
     }
 
-    public static int GetPosition(string deviceName)
-    {
-        return recording == null ? 0 : Math.Max(1, Math.Min(recording.data.Length, (int)((Time.time - startTime) * recording.frequency)));
-    }
+    public static int GetPosition(string deviceName) => recording == null ? 0 : Math.Max(1, (int)((Time.time - startTime) * recording.frequency));
 
-    // Stops recording: what the clip holds past this moment is silence.
-    public static void End(string deviceName)
-    {
-        int position = GetPosition(deviceName);
-        Array.Clear(recording.data, position, recording.data.Length - position);
-        recording = null;
-    }
+    public static void End(string deviceName) => recording = null;
 }

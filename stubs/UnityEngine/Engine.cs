@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine: the player loop and scene loading, time, keyboard, random numbers,
-// maths, screen and log. Only what the game's scripts and its start use.
+// Stand-in for the Unity engine: its player loop, scene loading, time, keyboard, random numbers, maths and log,
+// and its renderer, camera and physics: nothing is drawn. A Collider is a box centred on its object.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine;
@@ -11,15 +12,9 @@ public static class Application
     public static bool quit;
     static string levelToLoad;
 
-    public static void LoadLevel(string name)
-    {
-        levelToLoad = name;
-    }
+    public static void LoadLevel(string name) => levelToLoad = name;
 
-    public static void Quit()
-    {
-        quit = true;
-    }
+    public static void Quit() => quit = true;
 
     // One frame of the player loop.
     public static void Frame()
@@ -27,15 +22,11 @@ public static class Application
         Input.NextFrame();
         Time.frameCount++;
         Time.time += Time.deltaTime;
-        foreach (MonoBehaviour script in Object.FindObjectsOfType<MonoBehaviour>().Where(s => !s.started))
-        {
-            script.started = true;
-            script.Call("Start");
-        }
+        Send("Start", false);
         Collider.SendTriggers();
-        Send("Update");
+        Send("Update", true);
         MonoBehaviour.StepRoutines();
-        Send("LateUpdate");
+        Send("LateUpdate", true);
         Object.toDestroy.ForEach(g => g.Kill());
         Object.toDestroy.Clear();
         if (levelToLoad != null)
@@ -48,10 +39,11 @@ public static class Application
         }
     }
 
-    static void Send(string message)
+    static void Send(string message, bool started)
     {
-        foreach (MonoBehaviour script in Object.FindObjectsOfType<MonoBehaviour>().Where(s => s.started))
+        foreach (MonoBehaviour script in Object.FindObjectsOfType<MonoBehaviour>().Where(s => s.started == started))
         {
+            script.started = true;
             script.Call(message);
         }
     }
@@ -72,7 +64,7 @@ public enum KeyCode
 public static class Input
 {
     // Set by the host when Escape is typed; GetKeyDown sees it in the next frame.
-    public static volatile bool escapePressed;
+    public static bool escapePressed;
     static bool escapeDown;
 
     public static bool GetKeyDown(KeyCode key) => escapeDown;
@@ -106,33 +98,21 @@ public static class Mathf
 
 public static class Screen
 {
-    public static int width = 1920;
-    public static int height = 1080;
+    public static int width = 1920, height = 1080;
 }
 
 public static class Debug
 {
-    public static void Log(object message)
-    {
-        Console.WriteLine(message);
-    }
+    public static void Log(object message) => Console.WriteLine(message);
 
-    // The renderer is not rebuilt: nothing is drawn.
     public static void DrawLine(Vector3 start, Vector3 end, Color color)
     {
     }
 }
 
-public struct Vector3
+public struct Vector3(float x, float y, float z = 0)
 {
-    public float x, y, z;
-
-    public Vector3(float x, float y, float z = 0)
-    {
-        this.x = x;
-        this.y = y;
-        this.z = z;
-    }
+    public float x = x, y = y, z = z;
 
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 
@@ -150,17 +130,9 @@ public struct Quaternion
     public static Quaternion Euler(float x, float y, float z) => new Quaternion { eulerAngles = new Vector3(x, y, z) };
 }
 
-public struct Color
+public struct Color(float r, float g, float b, float a = 1)
 {
-    public float r, g, b, a;
-
-    public Color(float r, float g, float b, float a = 1)
-    {
-        this.r = r;
-        this.g = g;
-        this.b = b;
-        this.a = a;
-    }
+    public float r = r, g = g, b = b, a = a;
 
     public static Color red => new Color(1, 0, 0);
     public static Color cyan => new Color(0, 1, 1);
@@ -168,4 +140,55 @@ public struct Color
     public static Color blue => new Color(0, 0, 1);
 
     public override string ToString() => $"RGBA({r:0.00}, {g:0.00}, {b:0.00}, {a:0.00})";
+}
+
+public class Material
+{
+    public Color color = new(1, 1, 1);
+}
+
+public class Renderer : Component
+{
+    public Material material = new();
+}
+
+public class TrailRenderer : Component
+{
+    public float time;
+}
+
+public class Camera : Component
+{
+    public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(camera => camera.tag == "MainCamera");
+}
+
+public class Collider : Component
+{
+    public Vector3 size = new(1, 1, 1);
+    static HashSet<(Collider, Collider)> touching = new();
+
+    internal static void SendTriggers()
+    {
+        Collider[] all = FindObjectsOfType<Collider>();
+        HashSet<(Collider, Collider)> now = new();
+        for (int i = 0; i < all.Length; i++)
+        {
+            for (int j = i + 1; j < all.Length; j++)
+            {
+                if (all[i].Overlaps(all[j]) && now.Add((all[i], all[j])) && !touching.Contains((all[i], all[j])))
+                {
+                    all[i].gameObject.Send("OnTriggerEnter", all[j]);
+                    all[j].gameObject.Send("OnTriggerEnter", all[i]);
+                }
+            }
+        }
+        touching = now;
+    }
+
+    bool Overlaps(Collider other)
+    {
+        Vector3 a = transform.position;
+        Vector3 b = other.transform.position;
+        return Math.Abs(a.x - b.x) * 2 < size.x + other.size.x && Math.Abs(a.y - b.y) * 2 < size.y + other.size.y && Math.Abs(a.z - b.z) * 2 < size.z + other.size.z;
+    }
 }

@@ -6,13 +6,10 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        // The host registers each scene's builder under its name.
-        public static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        // Each scene's builder, registered by the host.
+        public static Dictionary<string, Action> scenes = new();
 
-        public static void LoadScene(string name)
-        {
-            Application.LoadLevel(name);
-        }
+        public static void LoadScene(string name) => Application.LoadLevel(name);
     }
 }
 
@@ -28,6 +25,6 @@ namespace UnityEngine.UI
     public class Text : Component
     {
         public string text;
-        public Color color = new Color(1, 1, 1);
+        public Color color = new(1, 1, 1);
     }
 }

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: objects, components, transforms with parents, prefabs, and the messages,
-// invokes and coroutines that scripts receive. Only what the game's scripts and its start use.
+// Stand-in for the Unity engine: objects, components, transforms, prefabs, messages, invokes and coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,19 +11,13 @@ public class Object
 {
     public string name;
     internal bool destroyed;
-    internal static List<GameObject> toDestroy = new List<GameObject>();
+    internal static List<GameObject> toDestroy = new();
 
     public static implicit operator bool(Object obj) => obj != null && !obj.destroyed;
 
-    public static void Destroy(GameObject obj)
-    {
-        toDestroy.Add(obj);
-    }
+    public static void Destroy(GameObject obj) => toDestroy.Add(obj);
 
-    public static GameObject Instantiate(GameObject original)
-    {
-        return Instantiate(original, original.transform.position, original.transform.rotation);
-    }
+    public static GameObject Instantiate(GameObject original) => Instantiate(original, original.transform.position, original.transform.rotation);
 
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
     {
@@ -42,8 +35,8 @@ public class Object
 
 public class GameObject : Object
 {
-    internal static List<GameObject> scene = new List<GameObject>();
-    internal List<Component> components = new List<Component>();
+    internal static List<GameObject> scene = new();
+    internal List<Component> components = new();
     public string tag = "Untagged";
     public Transform transform;
 
@@ -77,7 +70,7 @@ public class GameObject : Object
 
     public static GameObject[] FindGameObjectsWithTag(string tag) => scene.Where(g => g.tag == tag).ToArray();
 
-    // Stand-in for a prefab asset: takes this object and its children out of the scene, as a template for Instantiate.
+    // For the host: takes this object and its children out of the scene, as a prefab.
     public GameObject MakePrefab()
     {
         scene.Remove(this);
@@ -90,7 +83,7 @@ public class GameObject : Object
 
     internal GameObject Copy(Transform parent)
     {
-        GameObject copy = new GameObject(name) { tag = tag };
+        GameObject copy = new(name) { tag = tag };
         copy.transform.parent = parent;
         copy.transform.localPosition = transform.localPosition;
         copy.transform.rotation = transform.rotation;
@@ -149,16 +142,16 @@ public class Component : Object
 
     public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-    internal virtual Component Clone() => (Component)MemberwiseClone();
+    internal Component Clone() => (Component)MemberwiseClone();
 }
 
 public class Transform : Component
 {
     Transform parentTransform;
-    internal List<Transform> children = new List<Transform>();
+    internal List<Transform> children = new();
     public Vector3 localPosition;
     public Quaternion rotation;
-    public Vector3 localScale = new Vector3(1, 1, 1);
+    public Vector3 localScale = new(1, 1, 1);
 
     public Vector3 position
     {
@@ -180,30 +173,20 @@ public class Transform : Component
     }
 }
 
-public class RequireComponent : Attribute
+public class RequireComponent(Type type) : Attribute
 {
-    public Type type;
-
-    public RequireComponent(Type type)
-    {
-        this.type = type;
-    }
+    public Type type = type;
 }
 
-public class WaitForSeconds
+public class WaitForSeconds(float seconds)
 {
-    internal float seconds;
-
-    public WaitForSeconds(float seconds)
-    {
-        this.seconds = seconds;
-    }
+    internal float seconds = seconds;
 }
 
 public class MonoBehaviour : Component
 {
     internal bool started;
-    static List<Routine> routines = new List<Routine>();
+    static List<Routine> routines = new();
 
     class Routine
     {
@@ -225,30 +208,15 @@ public class MonoBehaviour : Component
         }
     }
 
-    internal void Call(string method, params object[] args)
-    {
-        GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, args);
-    }
+    internal void Call(string method, params object[] args) => GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, args);
 
-    public void StartCoroutine(IEnumerator routine)
-    {
-        Run(routine, false);
-    }
+    public void StartCoroutine(IEnumerator routine) => Run(routine, false);
 
-    public void Invoke(string method, float time)
-    {
-        Run(Later(method, time, -1), true);
-    }
+    public void Invoke(string method, float time) => Run(Later(method, time, -1), true);
 
-    public void InvokeRepeating(string method, float time, float repeatRate)
-    {
-        Run(Later(method, time, repeatRate), true);
-    }
+    public void InvokeRepeating(string method, float time, float repeatRate) => Run(Later(method, time, repeatRate), true);
 
-    public void CancelInvoke()
-    {
-        routines.RemoveAll(r => r.owner == this && r.invoke);
-    }
+    public void CancelInvoke() => routines.RemoveAll(r => r.owner == this && r.invoke);
 
     IEnumerator Later(string method, float time, float repeatRate)
     {
@@ -266,7 +234,7 @@ public class MonoBehaviour : Component
         routine.Step();
     }
 
-    // Steps each invoke and coroutine that is due: yield null in the next frame, WaitForSeconds once its time has passed.
+    // Steps what is due: yield null in the next frame, WaitForSeconds once its time has passed.
     internal static void StepRoutines()
     {
         routines.RemoveAll(r => !r.owner.gameObject);
