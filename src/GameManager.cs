@@ -50,6 +50,7 @@ public class GameManager : MonoBehaviour
         maxSilenceTime = silenceTime;
         micInputScript = microphoneInput.GetComponent<MicrophoneInput>();
         scoreText = GameObject.Find("Score");
+        silenceBar = GameObject.Find("SilenceBar");
 
         StartCoroutine(CheckSilence());
     }
