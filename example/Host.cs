@@ -29,9 +29,20 @@ public static class Host
         }
     }
 
-    // Menu and Game, with the WAV file given as the microphone.
+    // "--spectrum a.wav b.wav ...": the spectrum viewer; else Menu and Game, the WAV file given as the microphone.
     public static void Register(params string[] args)
     {
+        if (args.FirstOrDefault() == "--spectrum")
+        {
+            SceneManager.scenes["Spectrum"] = () =>
+            {
+                AudioSourceGetSpectrumDataExample viewer = new GameObject("Spectrum").AddComponent<AudioSourceGetSpectrumDataExample>();
+                viewer.clips = args.Skip(1).Select(AudioClip.Load).ToArray();
+                viewer.GetComponent<AudioSource>().clip = viewer.clips[0];
+            };
+            Application.LoadLevel("Spectrum");
+            return;
+        }
         Microphone.file = args.FirstOrDefault();
         SceneManager.scenes["Menu"] = Menu;
         SceneManager.scenes["Game"] = Game;

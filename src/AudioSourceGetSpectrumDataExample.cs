@@ -13,6 +13,7 @@ public class AudioSourceGetSpectrumDataExample : MonoBehaviour
     {
         source = GetComponent<AudioSource>();
         source.Play();
+        InvokeRepeating("SwitchAudio", timestep, timestep);
     }
 
     // Update is called once per frame

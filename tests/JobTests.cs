@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using NWaves.Audio;
@@ -206,5 +207,22 @@ public class JobTests
         Step(10);
         Assert.Equal(GameState.LEVELEND, rules.State);
         Assert.True(GameObject.Find("Fireworks(Clone)"));
+    }
+
+    [Fact]
+    public void TheSpectrumViewerSwitchesItsClipEveryTimestep()
+    {
+        Host.Register("--spectrum", Voice(1, (440, 6)), Voice(1, (1760, 6)));
+        Time.time = 0;
+        TextWriter console = Console.Out;
+        StringWriter log = new();
+        Console.SetOut(log);
+        string[] bins = new[] { 4.9f, 5, 5 }.Select(seconds =>
+        {
+            Step(seconds);
+            return log.ToString().Split('\n')[^2];
+        }).ToArray();
+        Console.SetOut(console);
+        Assert.Equal(new[] { "5", "20", "5" }, bins);
     }
 }
