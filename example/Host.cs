@@ -53,8 +53,7 @@ public static class Host
     {
         GameObject player = GameObject.Find("Player");
         string line = $"{Time.time:0.0}s {Application.loadedLevelName} Player {player?.transform.position} {player?.GetComponent<Renderer>()?.material.color}"
-            + $" camera {Camera.main?.transform.position.x:0.00} obstacles {GameObject.FindGameObjectsWithTag("Obstacle").Length}"
-            + $" silence {GameObject.Find("SilenceBar")?.transform.localScale.x:0.00}";
+            + $" camera {Camera.main?.transform.position.x:0.00} obstacles {GameObject.FindGameObjectsWithTag("Obstacle").Length}";
         foreach (Text text in GameObject.FindObjectsOfType<Text>())
         {
             line += $" {text.gameObject.name} \"{text.text}\" {text.color}";

@@ -173,7 +173,10 @@ public class GameManager : MonoBehaviour
         {
             yield return null;
         }
-        Invoke("InstantiateFireworks", 1.7f);
+        if (State == GameState.PLAY)
+        {
+            Invoke("InstantiateFireworks", 1.7f);
+        }
         GameOver();
     }
 

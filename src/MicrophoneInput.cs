@@ -27,7 +27,7 @@ public class MicrophoneInput : MonoBehaviour
             audioSource.clip = micRecording;
         }
         audioSource.loop = true;
-        while (Microphone.GetPosition(null) <= 0) { }
+        while (Microphone.devices.Length > 0 && Microphone.GetPosition(null) <= 0) { }
         audioSource.Play();
         clipName = audioSource.clip.name;
     }

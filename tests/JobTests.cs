@@ -190,23 +190,26 @@ public class JobTests
     }
 
     [Fact]
-    public void SurvivingTheTargetTimeWinsOnceTheLastObstacleIsGone()
+    public void SurvivingTheTargetTimeWinsOnceTheLastObstacleIsGoneUnlessOneIsHit()
     {
-        GameObject player = Load("Game", 1, (440, 80));
-        GameManager rules = Find<GameManager>("GameManager");
-        while (Time.time < 63)
+        foreach (float miss in new[] { 0, 6.5f })
         {
-            foreach (GameObject group in Groups())
+            GameObject player = Load("Game", 1, (440, 80));
+            GameManager rules = Find<GameManager>("GameManager");
+            while (Time.time < 63)
             {
-                Raise(group, player.transform.position.y);
+                foreach (GameObject group in Groups())
+                {
+                    Raise(group, player.transform.position.y + (Time.time < 62.9f ? 0 : miss));
+                }
+                Step(0);
             }
-            Step(0);
+            Assert.Equal(GameState.PLAY, rules.State);
+            Assert.NotEmpty(Groups());
+            Step(10);
+            Assert.Equal(GameState.LEVELEND, rules.State);
+            Assert.Equal(miss == 0, GameObject.Find("Fireworks(Clone)"));
         }
-        Assert.Equal(GameState.PLAY, rules.State);
-        Assert.NotEmpty(Groups());
-        Step(10);
-        Assert.Equal(GameState.LEVELEND, rules.State);
-        Assert.True(GameObject.Find("Fireworks(Clone)"));
     }
 
     [Fact]
