@@ -17,19 +17,19 @@ public class WaveController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        float modifieHeight;
+        float modifiedHeight;
         if (micInputScript.IsBelowVolumeThreshold())
         {
-            modifieHeight = waveObject.transform.position.y;
+            modifiedHeight = waveObject.transform.position.y;
         }
         else
         {
-            modifieHeight = (((micInputScript.GetFrequencyPercentage()) / 100.0f) * 20.0f) - 7.0f;
-            modifieHeight = Mathf.Clamp(modifieHeight, -maxHeight, maxHeight);
+            modifiedHeight = (((micInputScript.GetFrequencyPercentage()) / 100.0f) * 20.0f) - 7.0f;
+            modifiedHeight = Mathf.Clamp(modifiedHeight, -maxHeight, maxHeight);
         }
 
-        modifieHeight = Mathf.Lerp(waveObject.transform.position.y, modifieHeight, Time.deltaTime * interpolationSpeed);
+        modifiedHeight = Mathf.Lerp(waveObject.transform.position.y, modifiedHeight, Time.deltaTime * interpolationSpeed);
 
-        waveObject.transform.position = new Vector3(waveObject.transform.position.x, modifieHeight, 0f);
+        waveObject.transform.position = new Vector3(waveObject.transform.position.x, modifiedHeight, 0f);
     }
 }
