@@ -17,7 +17,7 @@ public class GameManager : MonoBehaviour
     public GameObject fireworks;
     public AudioClip die;
     float silenceTime = 4f;
-    float silenceRecoveryTime = 0.5f;
+    float silenceRecoveryRate = 0.5f;
     float silenceDecayRate = 1f;
     GameState state;
     MicrophoneInput micInputScript;
@@ -153,7 +153,7 @@ public class GameManager : MonoBehaviour
             }
             else
             {
-                silenceTime += Time.deltaTime * silenceRecoveryTime;
+                silenceTime += Time.deltaTime * silenceRecoveryRate;
                 if (silenceTime > maxSilenceTime)
                 {
                     silenceTime = maxSilenceTime;
