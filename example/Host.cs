@@ -1,4 +1,4 @@
-// The start: the host's part. It builds the scenes in code, as Unity's scene files would, and runs them in real time.
+// The start. It builds the scenes in code, as Unity's scene files would, and runs them in real time.
 using System;
 using System.Diagnostics;
 using System.Linq;
